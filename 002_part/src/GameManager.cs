@@ -87,6 +87,7 @@ public class GameManager : MonoBehaviour
 		cornerCut2.SetActive (false);
 
 		waypointCount = 0;
+		cornerCutTime = 0;
 		lapCount = 0;
 
 		// Any value other than 2, including an unset key, falls back to car one.
