@@ -69,10 +69,10 @@ namespace UnityEngine
 					Call(behaviour, "Start", null);
 				}
 			foreach (var behaviour in Running())
-				if (behaviour.started && !behaviour.destroyed)
+				if (behaviour.started)
 					Call(behaviour, "Update", null);
 			foreach (var repeat in invokes.ToList())
-				if (repeat.due <= Time.time && !repeat.behaviour.destroyed && invokes.Contains(repeat))
+				if (repeat.due <= Time.time && invokes.Contains(repeat))
 				{
 					repeat.due += repeat.rate;
 					Call(repeat.behaviour, repeat.method, null);
