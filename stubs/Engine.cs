@@ -19,7 +19,7 @@ namespace UnityEngine
 
 		internal static List<(string name, Action build)> scenes;
 		internal static readonly List<GameObject> objects = new List<GameObject>();
-		internal static readonly List<Object> destroyQueue = new List<Object>();
+		internal static readonly List<GameObject> destroyQueue = new List<GameObject>();
 		internal static readonly List<Repeat> invokes = new List<Repeat>();
 		internal static int? pendingLoad;
 		public static bool quitRequested;
@@ -85,8 +85,8 @@ namespace UnityEngine
 			bool loaded = pendingLoad != null;
 			while (destroyQueue.Count > 0 || pendingLoad != null)
 			{
-				foreach (var obj in destroyQueue.ToList())
-					Remove(obj as GameObject ?? ((Component)obj).gameObject);
+				foreach (var go in destroyQueue.ToList())
+					Remove(go);
 				destroyQueue.Clear();
 				if (pendingLoad is int index)
 				{

@@ -20,13 +20,20 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			Engine.destroyQueue.Add(obj);
+			Engine.destroyQueue.Add(obj.Owner());
 		}
 
 		public static void DontDestroyOnLoad(Object obj)
 		{
-			var go = obj as GameObject ?? ((Component)obj).gameObject;
-			go.keepOnLoad = true;
+			obj.Owner().keepOnLoad = true;
+		}
+
+		/// <summary>
+		/// The object itself, or the GameObject a component is on.
+		/// </summary>
+		internal GameObject Owner()
+		{
+			return this as GameObject ?? ((Component)this).gameObject;
 		}
 
 		public static implicit operator bool(Object obj)
