@@ -284,10 +284,13 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void StartLineBeforeAnyWaypointEndsNoLap()
+	public void StartLineBeforeTheLastWaypointEndsNoLap()
 	{
 		ToGo("Track1");
 		Play("drive StartCollider", "drive StartCollider");
+		Assert.Equal("1/3", Label("lapCountText").text);
+		Assert.Equal("", Label("LastLapTime").text);
+		Lap(1, 11);
 		Assert.Equal("1/3", Label("lapCountText").text);
 		Assert.Equal("", Label("LastLapTime").text);
 	}

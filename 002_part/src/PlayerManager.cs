@@ -34,7 +34,7 @@ public class PlayerManager : MonoBehaviour {
             if (col.transform.name == "11") {
                 GameManager.lastWaypointHit = true;
             } else {
-                GameManager.lastWaypointHit = true;
+                GameManager.lastWaypointHit = false;
             }
             GameManager.waypointCount++;
             float waypointNum;
