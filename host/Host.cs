@@ -37,13 +37,15 @@ public static class Host
 
 	public static void Command(string line)
 	{
-		var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 		string verb = words.Length > 0 ? words[0] : "";
-		string name = words.Length > 1 ? words[1].Trim() : "";
+		string name = words.Length > 1 ? words[1] : "";
+		int frames = words.Length > 2 && int.TryParse(words[2], out int count) ? count : 1;
 		if (verb == "click")
 			Click(name);
 		else if (verb == "key" && Enum.TryParse(name, out KeyCode key) && Enum.IsDefined(key))
-			Step(key);
+			for (int n = 0; n < frames; n++)
+				Step(key, n == 0);
 		else if (verb == "wait" && float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
 			for (int n = (int)Math.Round(seconds / FrameLength); n > 0 && !Engine.quitRequested; n--)
 				Engine.Frame(FrameLength);
@@ -95,15 +97,19 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Runs one frame, with a key held if one is given, and where it ends in a scene load, the new
-	/// scene's first frame too, so that the screen shows the scene as it opens.
+	/// Runs one frame, with a key held if one is given (pressed down on this frame if pressed is
+	/// set), and where it ends in a scene load, the new scene's first frame too, so that the screen
+	/// shows the scene as it opens.
 	/// </summary>
-	static void Step(KeyCode? key = null)
+	static void Step(KeyCode? key = null, bool pressed = false)
 	{
 		if (key != null)
 			Input.held.Add(key.Value);
+		if (pressed)
+			Input.pressed.Add(key.Value);
 		bool loaded = Engine.Frame(FrameLength);
 		Input.held.Clear();
+		Input.pressed.Clear();
 		if (loaded)
 			Engine.Frame(FrameLength);
 	}

@@ -238,10 +238,16 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 
 		public static bool GetKey(KeyCode key)
 		{
 			return held.Contains(key);
+		}
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return pressed.Contains(key);
 		}
 	}
 

@@ -202,6 +202,9 @@ public class GameTests : IDisposable
 		Assert.Equal("3", Label("countDownText").text);
 		Play("key Menu");
 		Assert.Equal(1, Time.timeScale);
+		Play("key Menu 2");
+		Assert.Equal(0, Time.timeScale);
+		Play("key Menu");
 		Play("click Pause");
 		Assert.Equal(0, Time.timeScale);
 		Play("click UnPause", "wait 3", "drive StartCollider", "drive 2");

@@ -171,9 +171,8 @@ public class GameManager : MonoBehaviour
 		wayPointCounter = waypointCount;
 
 
-		// GetKey is true on every frame the key is held, so holding Menu toggles pause once per
-		// frame.
-		if (Input.GetKey(KeyCode.Menu))
+		// GetKeyDown is true only on the frame the key goes down, so holding Menu toggles pause once.
+		if (Input.GetKeyDown(KeyCode.Menu))
 		{
 			if(Time.timeScale == 1)
 			{
