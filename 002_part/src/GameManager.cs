@@ -147,9 +147,9 @@ public class GameManager : MonoBehaviour
 		if (bestLapTime < 10000)
 		{
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (bestLapTime);
-			// Shows minutes:seconds:milliseconds, e.g. 75.25 s gives "01:15:250"; "00" is a
-			// minimum width, so milliseconds can print three digits.
-			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
+			// Shows minutes:seconds:milliseconds, e.g. 75.05 s gives "01:15:050"; milliseconds are
+			// padded to three digits.
+			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
 			bestLapText.text = string.Empty + bestLapTimeString;
 		} 
 
@@ -259,7 +259,7 @@ public class GameManager : MonoBehaviour
 			lapTimer += (1f * (Time.deltaTime));
 
 			System.TimeSpan timerSpan = System.TimeSpan.FromSeconds (lapTimer);
-			string lapTimeString = string.Format("{0:00}:{1:00}:{2:00}", timerSpan.Minutes, timerSpan.Seconds, timerSpan.Milliseconds);
+			string lapTimeString = string.Format("{0:00}:{1:00}:{2:000}", timerSpan.Minutes, timerSpan.Seconds, timerSpan.Milliseconds);
 			lapTimerText.text = lapTimeString;
 		}
 
@@ -354,7 +354,7 @@ public class GameManager : MonoBehaviour
 			
 
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track1Best"));
-			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
+			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
 			bestLapText.text = string.Empty + bestLapTimeString;
 		} 
 
@@ -370,7 +370,7 @@ public class GameManager : MonoBehaviour
 			
 			//best time text
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track2Best"));
-			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
+			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
 			bestLapText.text = string.Empty + bestLapTimeString;
 		} 
 
@@ -386,7 +386,7 @@ public class GameManager : MonoBehaviour
 			
 			//best time text
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track3Best"));
-			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
+			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
 			bestLapText.text = string.Empty + bestLapTimeString;
 		} 
 
@@ -402,13 +402,13 @@ public class GameManager : MonoBehaviour
 			
 			//best time text
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track4Best"));
-			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
+			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
 			bestLapText.text = string.Empty + bestLapTimeString;
 		}
 
 		//Set last lap time text
 		playerPrefTimerSpan = System.TimeSpan.FromSeconds (finalTime);
-		playerPrefTimerSpanString = string.Format("{0:00}:{1:00}:{2:00}", playerPrefTimerSpan.Minutes, playerPrefTimerSpan.Seconds, playerPrefTimerSpan.Milliseconds);
+		playerPrefTimerSpanString = string.Format("{0:00}:{1:00}:{2:000}", playerPrefTimerSpan.Minutes, playerPrefTimerSpan.Seconds, playerPrefTimerSpan.Milliseconds);
 		LastLapTime.text = string.Empty + playerPrefTimerSpanString;
 
 		//reset timer
@@ -474,11 +474,11 @@ public class GameManager : MonoBehaviour
 		} 
 			
 		System.TimeSpan bestEndTimerSpan = System.TimeSpan.FromSeconds (currentTrackBestLap2);
-		string bestEndTimeString = string.Format("{0:00}:{1:00}:{2:00}", bestEndTimerSpan.Minutes, bestEndTimerSpan.Seconds, bestEndTimerSpan.Milliseconds);
+		string bestEndTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestEndTimerSpan.Minutes, bestEndTimerSpan.Seconds, bestEndTimerSpan.Milliseconds);
 		bestEndTimeText.text = string.Empty + bestEndTimeString;
 
 		System.TimeSpan firstTimerSpan = System.TimeSpan.FromSeconds (firstLapTime);
-		string firstLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", firstTimerSpan.Minutes, firstTimerSpan.Seconds, firstTimerSpan.Milliseconds);
+		string firstLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", firstTimerSpan.Minutes, firstTimerSpan.Seconds, firstTimerSpan.Milliseconds);
 		firstLapText.text = string.Empty + firstLapTimeString;
 
 		// Exact float comparison works because the best is saved from the same finalTime value.
@@ -488,7 +488,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		System.TimeSpan secondTimerSpan = System.TimeSpan.FromSeconds (secondLapTime);
-		string secondLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", secondTimerSpan.Minutes, secondTimerSpan.Seconds, secondTimerSpan.Milliseconds);
+		string secondLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", secondTimerSpan.Minutes, secondTimerSpan.Seconds, secondTimerSpan.Milliseconds);
 		secondLapText.text = string.Empty + secondLapTimeString;
 		
 		if (secondLapTime == currentTrackBestLap2)
@@ -497,7 +497,7 @@ public class GameManager : MonoBehaviour
 		}
 		
 		System.TimeSpan thirdTimerSpan = System.TimeSpan.FromSeconds (thirdLapTime);
-		string thirdLapTimeString = string.Format("{0:00}:{1:00}:{2:00}", thirdTimerSpan.Minutes, thirdTimerSpan.Seconds, thirdTimerSpan.Milliseconds);
+		string thirdLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", thirdTimerSpan.Minutes, thirdTimerSpan.Seconds, thirdTimerSpan.Milliseconds);
 		thirdLapText.text = string.Empty + thirdLapTimeString;
 		
 		if (thirdLapTime == currentTrackBestLap2)

@@ -38,10 +38,9 @@ public class TrackManager : MonoBehaviour {
 		// which is below 10000, so it is shown as 00:00:00.
 		if (track1Best < 10000) {
 			TimeSpan time1 = TimeSpan.FromSeconds (track1Best); 
-			// Minutes is the minutes component only, so whole hours are dropped. {2:00} pads
-			// Milliseconds to at least two digits but allows three. For example, 83.456 s shows as
-			// 01:23:456.
-			string track1Timer = string.Format ("{0:00}:{1:00}:{2:00}", time1.Minutes, time1.Seconds, time1.Milliseconds);
+			// Minutes is the minutes component only, so whole hours are dropped. {2:000} pads
+			// Milliseconds to three digits. For example, 83.056 s shows as 01:23:056.
+			string track1Timer = string.Format ("{0:00}:{1:00}:{2:000}", time1.Minutes, time1.Seconds, time1.Milliseconds);
 			track1Text.text = "Best: " + track1Timer;
 		} else {
 			track1Text.text = "Best: --:--";
@@ -49,7 +48,7 @@ public class TrackManager : MonoBehaviour {
 
 		if (track2Best < 10000) {
 			TimeSpan time2 = TimeSpan.FromSeconds (track2Best); 
-			string track2Timer = string.Format ("{0:00}:{1:00}:{2:00}", time2.Minutes, time2.Seconds, time2.Milliseconds);
+			string track2Timer = string.Format ("{0:00}:{1:00}:{2:000}", time2.Minutes, time2.Seconds, time2.Milliseconds);
 			track2Text.text = "Best: " + track2Timer;
 		} else {
 			track2Text.text = "Best: --:--";
@@ -57,7 +56,7 @@ public class TrackManager : MonoBehaviour {
 
 		if (track3Best < 10000) {
 			TimeSpan time3 = TimeSpan.FromSeconds (track3Best); 
-			string track3Timer = string.Format ("{0:00}:{1:00}:{2:00}", time3.Minutes, time3.Seconds, time3.Milliseconds);
+			string track3Timer = string.Format ("{0:00}:{1:00}:{2:000}", time3.Minutes, time3.Seconds, time3.Milliseconds);
 			track3Text.text = "Best: " + track3Timer;
 		} else {
 			track3Text.text = "Best: --:--";
@@ -65,7 +64,7 @@ public class TrackManager : MonoBehaviour {
 
 		if (track4Best < 10000) {
 			TimeSpan time4 = TimeSpan.FromSeconds (track4Best); 
-			string track4Timer = string.Format ("{0:00}:{1:00}:{2:00}", time4.Minutes, time4.Seconds, time4.Milliseconds);
+			string track4Timer = string.Format ("{0:00}:{1:00}:{2:000}", time4.Minutes, time4.Seconds, time4.Milliseconds);
 			track4Text.text = "Best: " + track4Timer;
 		} else {
 			track4Text.text = "Best: --:--";
