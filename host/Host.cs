@@ -44,8 +44,11 @@ public static class Host
 		if (verb == "click")
 			Click(name);
 		else if (verb == "key" && Enum.TryParse(name, out KeyCode key) && Enum.IsDefined(key))
-			for (int n = 0; n < frames; n++)
-				Step(key, n == 0);
+		{
+			Input.pressed.Add(key);
+			for (int n = frames; n > 0; n--)
+				Step(key);
+		}
 		else if (verb == "wait" && float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
 			for (int n = (int)Math.Round(seconds / FrameLength); n > 0 && !Engine.quitRequested; n--)
 				Engine.Frame(FrameLength);
@@ -97,16 +100,14 @@ public static class Host
 	}
 
 	/// <summary>
-	/// Runs one frame, with a key held if one is given (pressed down on this frame if pressed is
-	/// set), and where it ends in a scene load, the new scene's first frame too, so that the screen
-	/// shows the scene as it opens.
+	/// Runs one frame, with a key held if one is given, and where it ends in a scene load, the new
+	/// scene's first frame too, so that the screen shows the scene as it opens. A key pressed for
+	/// this frame counts as down on it alone.
 	/// </summary>
-	static void Step(KeyCode? key = null, bool pressed = false)
+	static void Step(KeyCode? key = null)
 	{
 		if (key != null)
 			Input.held.Add(key.Value);
-		if (pressed)
-			Input.pressed.Add(key.Value);
 		bool loaded = Engine.Frame(FrameLength);
 		Input.held.Clear();
 		Input.pressed.Clear();
