@@ -29,12 +29,9 @@ public class GhostCar : MonoBehaviour
 	public float lerpTime = 5;
 	Vector3 velocity = Vector3.zero;
 
-	/// <summary>
-	/// i is the next recording slot; j and k are the ghost's current and next sample.
-	/// </summary>
-	int i;
-	int j;
-	int k;
+	int nextSlot;
+	int ghostSample;
+	int nextGhostSample;
 
 
 	public float lerpPosition;
@@ -117,9 +114,9 @@ public class GhostCar : MonoBehaviour
 		currentCarPosition = new Vector3[300];
 		currentCarRotation = new Quaternion[300];
 
-		i = 0;
-		j = 0;
-		k = 1;
+		nextSlot = 0;
+		ghostSample = 0;
+		nextGhostSample = 1;
 	
 	}	
 	
@@ -179,9 +176,9 @@ public class GhostCar : MonoBehaviour
 			currentCarPosition = new Vector3[300];
 			currentCarRotation = new Quaternion[300];
 			
-			i = 0;
-			j = 0;
-			k = 1;
+			nextSlot = 0;
+			ghostSample = 0;
+			nextGhostSample = 1;
 			
 			if (Application.loadedLevelName == "Level1" && PlayerPrefs.GetInt ("Track1Ghost") == 1)
 			{
@@ -262,30 +259,30 @@ public class GhostCar : MonoBehaviour
 	void CollectCarData()
 	{
 		// Stops recording once all 300 slots are filled.
-		if (i >= currentCarPosition.Length)
+		if (nextSlot >= currentCarPosition.Length)
 		{
 			return;
 		}
 
 		//-----Record CarPosition
-		currentCarPosition [i] = currentCar.position;
-		currentCarRotation [i] = currentCar.rotation;
-		i++;
+		currentCarPosition [nextSlot] = currentCar.position;
+		currentCarRotation [nextSlot] = currentCar.rotation;
+		nextSlot++;
 	}
 	
 	/// <summary>
-	/// Has no bounds check; k goes past the saved array after its last sample.
+	/// Has no bounds check; nextGhostSample goes past the saved array after its last sample.
 	/// </summary>
 	void NextGhostCarPos()
 	{
-		j ++;
-		k ++;
+		ghostSample ++;
+		nextGhostSample ++;
 
-		lastCarPos = ghostCarPosition [j];
-		nextCarPos = ghostCarPosition [k];
+		lastCarPos = ghostCarPosition [ghostSample];
+		nextCarPos = ghostCarPosition [nextGhostSample];
 		
-		lastCarRot = ghostCarRotation [j];
-		nextCarRot = ghostCarRotation [k];
+		lastCarRot = ghostCarRotation [ghostSample];
+		nextCarRot = ghostCarRotation [nextGhostSample];
 	}
 
 
