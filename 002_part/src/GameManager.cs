@@ -335,8 +335,8 @@ public class GameManager : MonoBehaviour
 
 		//Grab Player Pref rem level1 or 2 depending
 		float playerPrefLap;
-		System.TimeSpan playerPrefTimerSpan;
-		string playerPrefTimerSpanString;
+		System.TimeSpan lastLapTimerSpan;
+		string lastLapTimeString;
 
 		if (Application.loadedLevelName == "Level1")
 		{
@@ -407,9 +407,9 @@ public class GameManager : MonoBehaviour
 		}
 
 		//Set last lap time text
-		playerPrefTimerSpan = System.TimeSpan.FromSeconds (finalTime);
-		playerPrefTimerSpanString = string.Format("{0:00}:{1:00}:{2:000}", playerPrefTimerSpan.Minutes, playerPrefTimerSpan.Seconds, playerPrefTimerSpan.Milliseconds);
-		LastLapTime.text = string.Empty + playerPrefTimerSpanString;
+		lastLapTimerSpan = System.TimeSpan.FromSeconds (finalTime);
+		lastLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", lastLapTimerSpan.Minutes, lastLapTimerSpan.Seconds, lastLapTimerSpan.Milliseconds);
+		LastLapTime.text = string.Empty + lastLapTimeString;
 
 		//reset timer
 		lapTimer = 0;
