@@ -150,7 +150,7 @@ public class GameManager : MonoBehaviour
 			// Shows minutes:seconds:milliseconds, e.g. 75.05 s gives "01:15:050"; milliseconds are
 			// padded to three digits.
 			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
-			bestLapText.text = string.Empty + bestLapTimeString;
+			bestLapText.text = bestLapTimeString;
 		} 
 
 		else
@@ -256,7 +256,7 @@ public class GameManager : MonoBehaviour
 		{
 			// Uses scaled delta time, so the timer stops at timeScale 0 and slows to a tenth after
 			// RaceEnd.
-			lapTimer += (1f * (Time.deltaTime));
+			lapTimer += Time.deltaTime;
 
 			System.TimeSpan timerSpan = System.TimeSpan.FromSeconds (lapTimer);
 			string lapTimeString = string.Format("{0:00}:{1:00}:{2:000}", timerSpan.Minutes, timerSpan.Seconds, timerSpan.Milliseconds);
@@ -355,7 +355,7 @@ public class GameManager : MonoBehaviour
 
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track1Best"));
 			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
-			bestLapText.text = string.Empty + bestLapTimeString;
+			bestLapText.text = bestLapTimeString;
 		} 
 
 		else if (Application.loadedLevelName == "Level2")
@@ -371,7 +371,7 @@ public class GameManager : MonoBehaviour
 			//best time text
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track2Best"));
 			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
-			bestLapText.text = string.Empty + bestLapTimeString;
+			bestLapText.text = bestLapTimeString;
 		} 
 
 		else if (Application.loadedLevelName == "Level3")
@@ -387,7 +387,7 @@ public class GameManager : MonoBehaviour
 			//best time text
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track3Best"));
 			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
-			bestLapText.text = string.Empty + bestLapTimeString;
+			bestLapText.text = bestLapTimeString;
 		} 
 
 		else if (Application.loadedLevelName == "Level4")
@@ -403,13 +403,13 @@ public class GameManager : MonoBehaviour
 			//best time text
 			System.TimeSpan bestTimerSpan = System.TimeSpan.FromSeconds (PlayerPrefs.GetFloat ("Track4Best"));
 			string bestLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestTimerSpan.Minutes, bestTimerSpan.Seconds, bestTimerSpan.Milliseconds);
-			bestLapText.text = string.Empty + bestLapTimeString;
+			bestLapText.text = bestLapTimeString;
 		}
 
 		//Set last lap time text
 		lastLapTimerSpan = System.TimeSpan.FromSeconds (finalTime);
 		lastLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", lastLapTimerSpan.Minutes, lastLapTimerSpan.Seconds, lastLapTimerSpan.Milliseconds);
-		LastLapTime.text = string.Empty + lastLapTimeString;
+		LastLapTime.text = lastLapTimeString;
 
 		//reset timer
 		lapTimer = 0;
@@ -475,11 +475,11 @@ public class GameManager : MonoBehaviour
 			
 		System.TimeSpan bestEndTimerSpan = System.TimeSpan.FromSeconds (currentTrackBestLap2);
 		string bestEndTimeString = string.Format("{0:00}:{1:00}:{2:000}", bestEndTimerSpan.Minutes, bestEndTimerSpan.Seconds, bestEndTimerSpan.Milliseconds);
-		bestEndTimeText.text = string.Empty + bestEndTimeString;
+		bestEndTimeText.text = bestEndTimeString;
 
 		System.TimeSpan firstTimerSpan = System.TimeSpan.FromSeconds (firstLapTime);
 		string firstLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", firstTimerSpan.Minutes, firstTimerSpan.Seconds, firstTimerSpan.Milliseconds);
-		firstLapText.text = string.Empty + firstLapTimeString;
+		firstLapText.text = firstLapTimeString;
 
 		// Exact float comparison works because the best is saved from the same finalTime value.
 		if (firstLapTime == currentTrackBestLap2)
@@ -489,7 +489,7 @@ public class GameManager : MonoBehaviour
 
 		System.TimeSpan secondTimerSpan = System.TimeSpan.FromSeconds (secondLapTime);
 		string secondLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", secondTimerSpan.Minutes, secondTimerSpan.Seconds, secondTimerSpan.Milliseconds);
-		secondLapText.text = string.Empty + secondLapTimeString;
+		secondLapText.text = secondLapTimeString;
 		
 		if (secondLapTime == currentTrackBestLap2)
 		{
@@ -498,7 +498,7 @@ public class GameManager : MonoBehaviour
 		
 		System.TimeSpan thirdTimerSpan = System.TimeSpan.FromSeconds (thirdLapTime);
 		string thirdLapTimeString = string.Format("{0:00}:{1:00}:{2:000}", thirdTimerSpan.Minutes, thirdTimerSpan.Seconds, thirdTimerSpan.Milliseconds);
-		thirdLapText.text = string.Empty + thirdLapTimeString;
+		thirdLapText.text = thirdLapTimeString;
 		
 		if (thirdLapTime == currentTrackBestLap2)
 		{
