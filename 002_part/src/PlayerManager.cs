@@ -37,15 +37,13 @@ public class PlayerManager : MonoBehaviour {
                 GameManager.lastWaypointHit = false;
             }
             GameManager.waypointCount++;
-            float waypointNum;
-            waypointNum = (System.Single.Parse(col.name));
+            float waypointNum = float.Parse(col.name);
             if (GameManager.waypointCount == waypointNum) {
                 Debug.Log("Good");
             } else {
-                float wayptOffset;
-                wayptOffset = (waypointNum - (GameManager.waypointCount));
+                float wayptOffset = waypointNum - GameManager.waypointCount;
                 Debug.Log("Bad");
-                GameManager.cornerCutTime += (10 * wayptOffset);
+                GameManager.cornerCutTime += 10 * wayptOffset;
                 GameManager.waypointCount = waypointNum;
             }
             col.gameObject.SetActive(false);
