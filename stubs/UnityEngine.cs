@@ -7,10 +7,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 
-namespace UnityScript.Lang
-{
-}
-
 namespace UnityEngine
 {
 	public class Object
