@@ -35,7 +35,7 @@ public class TrackManager : MonoBehaviour {
 
 
 		// Only a stored value of 10000 or more shows the placeholder. A missing key reads as 0,
-		// which is below 10000, so it is shown as 00:00:00.
+		// which is below 10000, so it is shown as 00:00:000.
 		if (track1Best < 10000) {
 			TimeSpan time1 = TimeSpan.FromSeconds (track1Best); 
 			// Minutes is the minutes component only, so whole hours are dropped. {2:000} pads
